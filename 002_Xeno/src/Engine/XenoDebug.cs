@@ -1,0 +1,25 @@
+using System;
+using System.Linq;
+
+namespace Xeno.Engine
+{
+    public class XenoDebug
+    {
+        /// <summary>
+        /// Despite its name, this throws when the value IS null, which makes it a non-null check.
+        /// </summary>
+        public static void AssertNull(object val, string locale)
+        {
+            if (val == null)
+                LogError("Non-Null-Assertion Faliure. Aborting Execution.", locale);
+        }
+
+        /// <summary>
+        /// Never returns; every call throws an Exception carrying the location and reason.
+        /// </summary>
+        public static void LogError(string error, string from)
+        {
+            throw new Exception("Xeno threw an error\nLocale:"+from+"\nReason:"+error+"\nThis is Preview Tech, please report this bug to the developers.");
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using OpenTK;
+
+namespace Xeno.Engine
+{
+    public class XenoMaterial
+    {
+        public string Name { get; set; }
+        public XenoTexture DiffuseMap { get; set; }
+        public XenoTexture NormalMap { get; set; }
+        public XenoTexture HeightMap { get; set; }
+        public XenoTexture GlowMap { get; set; }
+
+        public Vector4 DiffuseColor { get; set; }
+        public Vector4 SpecularColor { get; set; }
+        public float SpecularPower { get; set; }
+
+        public XenoEffect Effect { get; set; }
+        public bool AutoEffectParameters { get; set; }
+
+        public static Dictionary<string, XenoMaterial> MatMap = new Dictionary<string, XenoMaterial>();
+
+        public XenoMaterial(string name)
+        {
+            Name = name;
+            // Names must be unique program-wide; a duplicate makes Dictionary.Add throw, before
+            // the material is reset.
+            XenoMaterial.MatMap.Add(name, this);
+            ResetMaterial();
+        }
+
+        public void ResetMaterial()
+        {
+            XenoTexture nullTexture = null;
+
+            NormalMap = nullTexture;
+            GlowMap = null;
+            DiffuseMap = HeightMap = nullTexture;
+
+            // Every reset builds a new effect, so each material owns its own shader object.
+            Effect = new XenoEffect("Content/Shader/XenoMaterial_DirLight.vertex",
+                                    "Content/Shader/XenoMaterial_DirLight.fragment");
+
+            AutoEffectParameters = true;
+            
+            DiffuseColor = new Vector4(1.0f, 1.0f, 1.0f, 1.0f);
+            SpecularColor = new Vector4(1.0f, 1.0f, 1.0f, 1.0f);
+            SpecularPower = 0.0f;
+        }
+
+        /// <summary>
+        /// The diffuse map is always bound to unit 0, which matches the MaterialDiffuseMap sampler
+        /// value set below.
+        /// </summary>
+        public void Bind()
+        {
+            if (DiffuseMap != null)
+                DiffuseMap.Bind(0);
+
+            XenoDebug.AssertNull(Effect, "XenoMaterial.Bind");
+            Effect.Use();
+
+            if(AutoEffectParameters)
+            {
+                //Set Effect Paramters, if they have been used
+                if (XenoCore.CurrentLight != null)
+                {
+                    Effect.SetVec3("LightDirection", XenoCore.CurrentLight.Light.Direction);
+                    Effect.SetVec3("LightPosition", XenoCore.CurrentLight.LocalPosition);
+                    Effect.SetColor("LightDiffuseColor", XenoCore.CurrentLight.Light.DiffuseColor);
+                    Effect.SetColor("LightAmbientColor", XenoCore.CurrentLight.Light.AmbientColor);
+                }
+
+                Effect.SetVec4("MaterialDiffuseColor", DiffuseColor);
+                Effect.SetVec4("MaterialSpecularColor", SpecularColor);
+                Effect.SetFloat("MaterialSpecularPower", SpecularPower);
+                // CurrentView must be set before any bind, or this throws a
+                // NullReferenceException.
+                Effect.SetVec3("ViewDirection", XenoCore.CurrentView.Direction);
+                Effect.SetInt("MaterialDiffuseMap", 0);
+            }
+        }
+
+        /// <summary>
+        /// Must mirror Bind: release the effect first, then the texture on unit 0.
+        /// </summary>
+        public void Unbind()
+        {
+            XenoDebug.AssertNull(Effect, "XenoMaterial.Unbind");
+            Effect.Fin();
+
+            if (DiffuseMap != null)
+                DiffuseMap.Unbind(0);
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Drawing;
+using System.Drawing.Imaging;
+using OpenTK;
+using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
+
+namespace Xeno.Engine
+{
+	
+	public class XenoTexture2D : XenoTexture
+	{
+		public XenoTexture2D(Bitmap bitmap)
+		{
+			Bitmap b = bitmap;
+			// The bitmap is locked as 24-bit RGB so the pixel data matches the Rgb/UnsignedByte
+			// upload below.
+			BitmapData bitmapData =  b.LockBits(new Rectangle(0, 0, b.Width, b.Height),
+			                                    ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			
+			GL.Enable(EnableCap.Texture2D);
+			GL.GenTextures(1, out this.Texture);
+			GL.BindTexture(TextureTarget.Texture2D, this.Texture);
+			GL.TexEnv(TextureEnvTarget.TextureEnv, TextureEnvParameter.TextureEnvMode, (float)TextureEnvMode.Replace);
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (float)TextureMinFilter.Linear);
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (float)TextureMagFilter.Linear);
+			// The data is read as three bytes per pixel but stored as RGBA; System.Drawing keeps
+			// 24bpp pixels in BGR order.
+			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, b.Width, b.Height, 
+			              0, OpenTK.Graphics.OpenGL.PixelFormat.Rgb, PixelType.UnsignedByte, bitmapData.Scan0);
+			
+			this.Width = b.Width;
+			this.Height = b.Height;
+			this.Format = TextureFormat.Rgb;
+			
+			// Scan0 is only valid while the lock is held, so unlock comes after TexImage2D.
+			b.UnlockBits(bitmapData);
+			
+			// Leaves no texture bound and texturing disabled, so creating a texture does not
+			// change the draw state.
+			GL.BindTexture(TextureTarget.Texture2D, 0);
+			GL.Disable(EnableCap.Texture2D);
+			
+		}
+		
+		public XenoTexture2D(string path)
+		{
+			// A missing file leaves Texture, Width and Height at their defaults; no exception is
+			// raised.
+			if(File.Exists(path)){
+				Bitmap b = new Bitmap(path);
+				BitmapData bitmapData =  b.LockBits(new Rectangle(0, 0, b.Width, b.Height),
+				                                    ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+				
+				GL.Enable(EnableCap.Texture2D);
+				GL.GenTextures(1, out this.Texture);
+				GL.BindTexture(TextureTarget.Texture2D, this.Texture);
+				GL.TexEnv(TextureEnvTarget.TextureEnv, TextureEnvParameter.TextureEnvMode, (float)TextureEnvMode.Modulate);
+				// This min filter samples mipmaps, but only level 0 is uploaded here.
+				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (float)TextureMinFilter.LinearMipmapLinear);
+				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (float)TextureMagFilter.Linear);
+				GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, b.Width, b.Height, 
+				              0, OpenTK.Graphics.OpenGL.PixelFormat.Rgb, PixelType.UnsignedByte, bitmapData.Scan0);
+				
+				this.Width = b.Width;
+				this.Height = b.Height;
+				this.Format = TextureFormat.Rgb;
+				
+				b.UnlockBits(bitmapData);
+				
+				GL.BindTexture(TextureTarget.Texture2D, 0);
+				GL.Disable(EnableCap.Texture2D);
+			}
+		}
+
+		/// <summary>
+		/// TexUnit is not used; binding applies to whichever texture unit is active.
+		/// </summary>
+		public override void Bind(int TexUnit)
+		{
+			GL.Enable(EnableCap.Texture2D);
+			GL.BindTexture(TextureTarget.Texture2D, this.Texture);
+		}
+
+		public override void Unbind(int TexUnit)
+		{
+			GL.BindTexture(TextureTarget.Texture2D, 0);
+			GL.Disable(EnableCap.Texture2D);
+		}
+	}
+}
