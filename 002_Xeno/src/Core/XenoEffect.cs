@@ -223,7 +223,7 @@ namespace Xeno.Core
             if(IsCompiled_VS == 0)
             {
                    string logtext = String.Empty;
-                   GL.GetShaderInfoLog(target, ref logtext);
+                   GL.GetShaderInfoLog(target, out logtext);
                    XenoDebug.LogError("Effect Compile Error:" + logtext + "\nShaderType:" + type.ToString(), "XenoEffect.CreateShader");
 
             }

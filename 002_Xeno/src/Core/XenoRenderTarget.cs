@@ -29,7 +29,7 @@ namespace Xeno.Core
         
         public XenoRenderTarget() {
             int target = 0;
-            GL.GenFramebuffers(1, ref target);
+            GL.GenFramebuffers(1, out target);
             Buffer = target;
         }
 

@@ -8,6 +8,8 @@ using OpenTK.Input;
 
 namespace Xeno.Core
 {
+    public delegate void XuiEvent(XuiWidget widget, int data, object obj, int x, int y);
+
     public class XuiWidget : XenoModule
     {
         private Vector3 _size;

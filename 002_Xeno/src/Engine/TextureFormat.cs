@@ -3,7 +3,7 @@ using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
 	/// <summary>
 	/// Rgb is the only value the 2D texture constructors set.

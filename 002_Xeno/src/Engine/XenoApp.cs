@@ -7,7 +7,7 @@ using OpenTK.Graphics;
 using Xeno.Module;
 using Xeno.Maths;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     public class XenoApp : GameWindow
     {
@@ -51,10 +51,10 @@ namespace Xeno.Engine
             XenoCore.CurrentScene = new XenoGraph();
             XenoCore.CurrentView = XenoFactory.Node.Camera("View Camera", XenoCore.CurrentScene.RootNode);
             XenoInput.Init();
-            XenoText.Init();
+            XenoText.XenoText.Init();
         }
 
-        public override void OnLoad(EventArgs e)
+        protected override void OnLoad(EventArgs e)
         {
             GL.ClearColor(System.Drawing.Color.MidnightBlue);
             GL.Enable(EnableCap.DepthTest);

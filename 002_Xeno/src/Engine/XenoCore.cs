@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
 	/// <summary>
 	/// Shared engine state is held in static properties, so every instance sees the same values.

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     public class XenoDebug
     {

@@ -2,6 +2,7 @@ using System.IO;
 using System.Drawing;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
+using Xeno.Core;
 
 namespace Xeno.Engine
 {

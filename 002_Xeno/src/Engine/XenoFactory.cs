@@ -1,8 +1,12 @@
+using System;
+using System.Runtime.InteropServices;
 using OpenTK;
 using Xeno.Module;
 using Xeno.GUI;
+using Xeno.Filter;
+using Xeno.Physics;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     public class XenoFactory
     {
@@ -25,6 +29,38 @@ namespace Xeno.Engine
             {
                 XenoNode node = XenoFactory.Node.PrepNode(name, parent);
                 node.AddModule = new XuiButton(siz, text);
+                node.LocalPosition = new Vector3(pos.X, pos.Y, 0.0f);
+                return node;
+            }
+
+            public static XenoNode Group(string name, XenoNode parent, string title, Vector2 pos, Vector2 size)
+            {
+                XenoNode node = XenoFactory.Node.PrepNode(name, parent);
+                node.AddModule = new XuiGroup(size, title);
+                node.LocalPosition = new Vector3(pos.X, pos.Y, 0.0f);
+                return node;
+            }
+
+            public static XenoNode GraphView(string name, XenoNode parent, Vector2 pos, Vector2 size, XenoGraph graph)
+            {
+                XenoNode node = XenoFactory.Node.PrepNode(name, parent);
+                node.AddModule = new XuiGraphView(size, graph);
+                node.LocalPosition = new Vector3(pos.X, pos.Y, 0.0f);
+                return node;
+            }
+
+            public static XenoNode GraphSelector(string name, XenoNode parent, Vector2 pos, Vector2 size, XenoGraph graph)
+            {
+                XenoNode node = XenoFactory.Node.PrepNode(name, parent);
+                node.AddModule = new XuiGraphSelector(size, graph);
+                node.LocalPosition = new Vector3(pos.X, pos.Y, 0.0f);
+                return node;
+            }
+
+            public static XenoNode PropGrid(string name, XenoNode parent, Vector2 pos, Vector2 size)
+            {
+                XenoNode node = XenoFactory.Node.PrepNode(name, parent);
+                node.AddModule = new XuiPropGrid(size);
                 node.LocalPosition = new Vector3(pos.X, pos.Y, 0.0f);
                 return node;
             }
@@ -75,6 +111,81 @@ namespace Xeno.Engine
             }
         }
 
+        public class Filter
+        {
+            /// <summary>
+            /// Each makes the filter for the graph and adds it to the graph's filters, which are
+            /// applied in the order they were added.
+            /// </summary>
+            public static FilterDOF DepthOfField(XenoGraph graph, int res)
+            {
+                FilterDOF filter = new FilterDOF(res);
+                filter.ActualGraph = graph;
+                graph.Filters.Add(filter);
+                return filter;
+            }
+
+            public static FilterBloom Bloom(XenoGraph graph, int res)
+            {
+                FilterBloom filter = new FilterBloom(res);
+                filter.ActualGraph = graph;
+                graph.Filters.Add(filter);
+                return filter;
+            }
+        }
+
+        public class Physics
+        {
+            /// <summary>
+            /// A static collider of the node's mesh where it is drawn: its vertices go through the
+            /// node's WorldMatrix, so the actor stands at the origin.
+            /// </summary>
+            public static XenoNode Mesh(XenoNode node)
+            {
+                XenoMesh mesh = node.Mesh;
+                XenoDebug.AssertNull(mesh, "XenoFactory.Physics.Mesh");
+                float[] verts = new float[mesh.Vertices.Count * 3];
+                for (int i = 0; i < mesh.Vertices.Count; i++)
+                {
+                    Vector3 p = Vector3.TransformPosition(mesh.Vertices[i].Position, node.WorldMatrix);
+                    verts[i * 3 + 0] = p.X;
+                    verts[i * 3 + 1] = p.Y;
+                    verts[i * 3 + 2] = p.Z;
+                }
+                int[] indices = new int[mesh.Triangles.Count * 3];
+                for (int i = 0; i < mesh.Triangles.Count; i++)
+                {
+                    indices[i * 3 + 0] = mesh.Triangles[i].V1;
+                    indices[i * 3 + 1] = mesh.Triangles[i].V2;
+                    indices[i * 3 + 2] = mesh.Triangles[i].V3;
+                }
+
+                // ShapeMesh takes unmanaged buffers; it keeps its own copy, so they are freed here.
+                IntPtr vp = Marshal.AllocHGlobal(verts.Length * sizeof(float));
+                IntPtr ip = Marshal.AllocHGlobal(indices.Length * sizeof(int));
+                Marshal.Copy(verts, 0, vp, verts.Length);
+                Marshal.Copy(indices, 0, ip, indices.Length);
+                IntPtr col = XP.ShapeMesh(vp, ip, mesh.Vertices.Count, indices.Length);
+                Marshal.FreeHGlobal(vp);
+                Marshal.FreeHGlobal(ip);
+
+                XP.ActorWithCollider(col, true, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1);
+                return node;
+            }
+
+            /// <summary>
+            /// A static box collider with edges of size, centred where the node is drawn and
+            /// turned as the node is.
+            /// </summary>
+            public static XenoNode Cube(XenoNode node, float size)
+            {
+                Matrix4 m = node.WorldMatrix;
+                IntPtr col = XP.ShapeCube(size, size, size, 0, 0, 0, true);
+                XP.ActorWithCollider(col, true, m.M41, m.M42, m.M43, m.M11, m.M12, m.M13, m.M21, m.M22, m.M23, m.M31, m.M32, m.M33);
+                return node;
+            }
+        }
+
         public class Node
         {
             /// <summary>
@@ -85,7 +196,7 @@ namespace Xeno.Engine
             {
                 XenoNode node = PrepNode(name, parent);
                 node.AddModule = new XenoMesh();
-                node.AddModule = new MeshRenderer();
+                node.AddModule = new XenoMeshRenderer();
                 node.MeshRenderer.Material = new XenoMaterial(name + "_Material");
                 return node;
             }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using OpenTK;
 using Xeno.Module;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     public class XenoImport
     {

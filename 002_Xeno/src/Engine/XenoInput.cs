@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using OpenTK.Input;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     public class XenoInput
     {
@@ -53,7 +53,8 @@ namespace Xeno.Engine
         {
             // Reads keyboard state directly, independent of window events.
             KeyboardState s = Keyboard.GetState();
-            return s.IsKeyDown(key);
+            // Codes past Key.LastKey are no key, and KeyboardState throws for some of them.
+            return key < Key.LastKey && s.IsKeyDown(key);
         }
 
         public static float MouseX()

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using OpenTK;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     public class XenoMaterial
     {
@@ -20,6 +20,16 @@ namespace Xeno.Engine
 
         public static Dictionary<string, XenoMaterial> MatMap = new Dictionary<string, XenoMaterial>();
 
+        /// <summary>
+        /// X2D: a material for passes over a screen quad; Bind leaves out the light and view
+        /// parameters.
+        /// </summary>
+        public enum MaterialFlags
+        {
+            None = 0,
+            X2D = 1
+        }
+
         public XenoMaterial(string name)
         {
             Name = name;
@@ -27,6 +37,12 @@ namespace Xeno.Engine
             // the material is reset.
             XenoMaterial.MatMap.Add(name, this);
             ResetMaterial();
+        }
+
+        public XenoMaterial(string name, MaterialFlags flags)
+            : this(name)
+        {
+            AutoEffectParameters = (flags & MaterialFlags.X2D) == 0;
         }
 
         public void ResetMaterial()

@@ -4,7 +4,7 @@ using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 using Xeno.Module;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     /// <summary>
     /// Base class for parts attached to a node; the node sets Attached when the module is added and

@@ -3,6 +3,7 @@ using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using Xeno.Maths;
 using System.Drawing;
+using Xeno.Core;
 
 namespace Xeno.Engine
 {
@@ -47,7 +48,10 @@ namespace Xeno.Engine
             GL.PopAttrib();
         }
     }
+}
 
+namespace Xeno.Core
+{
     public class XenoMod_Light : XenoModule
     {
         public enum LightType
@@ -62,6 +66,7 @@ namespace Xeno.Engine
         public Vector3 Direction { get; set; }
         public Color AmbientColor { get; set; }
         public Color DiffuseColor { get; set; }
+        public float Range { get; set; }
 
         public XenoMod_Light(LightType type)
         {
@@ -75,6 +80,27 @@ namespace Xeno.Engine
             this.Direction = new Vector3(-1.0f, -1.0f, -1.0f);
             this.AmbientColor = Color.Black;
             this.DiffuseColor = Color.White;
+        }
+    }
+
+    /// <summary>
+    /// InvertWorld is on, so the node's WorldMatrix is the view.
+    /// </summary>
+    public class XenoMod_Camera : XenoModule
+    {
+        public XenoMod_Camera()
+        {
+            Name = "Camera";
+            InvertWorld = true;
+        }
+
+        /// <summary>
+        /// The perspective that XenoApp.OnResize sets: 45 degrees, the display's aspect, near 1,
+        /// far 64.
+        /// </summary>
+        public Matrix4 Projection
+        {
+            get { return Matrix4.CreatePerspectiveFieldOfView((float)Math.PI / 4, XenoCore.DisplayWidth / XenoCore.DisplayHeight, 1, 64); }
         }
     }
 }

@@ -4,7 +4,7 @@ using OpenTK;
 using Xeno.Maths;
 using Xeno.Module;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     public class XenoNode
     {
@@ -72,10 +72,12 @@ namespace Xeno.Engine
                     Mesh = (value as XenoMesh);
                 if (value is XenoMod_Camera)
                     Camera = (value as XenoMod_Camera);
-                if (value is MeshRenderer)
-                    MeshRenderer = (value as MeshRenderer);
+                if (value is XenoMeshRenderer)
+                    MeshRenderer = (value as XenoMeshRenderer);
                 if (value is XenoMod_Light)
                     Light = (value as XenoMod_Light);
+                if (value is XuiWidget)
+                    Widget = (value as XuiWidget);
 
                 value.Attached = this;
                 this.Modules.Add(value);
@@ -84,8 +86,9 @@ namespace Xeno.Engine
 
         public XenoMod_Camera Camera { get; private set; }
         public XenoMesh Mesh { get; private set; }
-        public MeshRenderer MeshRenderer { get; private set; }
+        public XenoMeshRenderer MeshRenderer { get; private set; }
         public XenoMod_Light Light { get; private set; }
+        public XuiWidget Widget { get; private set; }
 
         public void Rotate(float pitch, float yaw, float roll)
         {

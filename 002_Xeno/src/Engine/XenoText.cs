@@ -5,8 +5,22 @@ using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 
-namespace Xeno.Engine
+namespace Xeno.Core.XenoText
 {
+    public class XenoTextCache
+    {
+        public XenoTexture2D Visual { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+
+        public XenoTextCache(Bitmap bitmap, int width, int height)
+        {
+            Visual = new XenoTexture2D(bitmap);
+            Width = width;
+            Height = height;
+        }
+    }
+
     public class XenoText
     {
         private static Bitmap TmpMap;
@@ -30,20 +44,6 @@ namespace Xeno.Engine
             TextMat.Effect = TextEffect;
         }
 
-        public class XenoTextCache
-        {
-            public XenoTexture2D Visual { get; set; }
-            public int Width { get; set; }
-            public int Height { get; set; }
-
-            public XenoTextCache(Bitmap bitmap, int width, int height)
-            {
-                Visual = new XenoTexture2D(bitmap);
-                Width = width;
-                Height = height;
-            }
-        }
-
         public static void SetFont(FontFamily family, int size)
         {
             CurrentFont = new Font(family, size);
@@ -51,15 +51,15 @@ namespace Xeno.Engine
 
         /// <summary>
         /// Renders the string once into a texture so it can be redrawn each frame without measuring
-        /// again. Sizes are truncated to int, so 10.7 px becomes 10.
+        /// again. It is measured by TextRenderer, which draws it, so no glyph is cut off.
         /// </summary>
         public static XenoTextCache CreateText(string text)
         {
             Graphics g = Graphics.FromImage(TmpMap);
-            SizeF dim = g.MeasureString(text, CurrentFont);
+            SizeF dim = TextRenderer.MeasureText(g, text, CurrentFont);
 
-            // An empty string can measure to zero width, and Bitmap throws for a zero dimension.
-            Bitmap bitmap = new Bitmap((int)dim.Width, (int)dim.Height);
+            // An empty string measures to zero, and Bitmap throws for a zero dimension.
+            Bitmap bitmap = new Bitmap(System.Math.Max(1, (int)dim.Width), System.Math.Max(1, (int)dim.Height));
             Graphics g2 = Graphics.FromImage(bitmap);
 
             g2.SmoothingMode = SmoothingMode.AntiAlias;

@@ -1,4 +1,4 @@
-namespace Xeno.Engine
+namespace Xeno.Core
 {
     /// <summary>
     /// Base texture; Bind and Unbind do nothing here, so a subclass provides the GL binding.

@@ -6,7 +6,7 @@ using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 
-namespace Xeno.Engine
+namespace Xeno.Core
 {
 	
 	public class XenoTexture2D : XenoTexture
@@ -44,6 +44,25 @@ namespace Xeno.Engine
 			
 		}
 		
+		/// <summary>
+		/// An empty colour texture to draw into through a XenoRenderTarget.
+		/// </summary>
+		public XenoTexture2D(int width, int height)
+		{
+			GL.GenTextures(1, out this.Texture);
+			GL.BindTexture(TextureTarget.Texture2D, this.Texture);
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (float)TextureMinFilter.Linear);
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (float)TextureMagFilter.Linear);
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureWrapS, (float)TextureWrapMode.ClampToEdge);
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureWrapT, (float)TextureWrapMode.ClampToEdge);
+			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, width, height,
+			              0, OpenTK.Graphics.OpenGL.PixelFormat.Rgba, PixelType.UnsignedByte, System.IntPtr.Zero);
+			this.Width = width;
+			this.Height = height;
+			this.Format = TextureFormat.Rgba;
+			GL.BindTexture(TextureTarget.Texture2D, 0);
+		}
+
 		public XenoTexture2D(string path)
 		{
 			// A missing file leaves Texture, Width and Height at their defaults; no exception is
@@ -57,11 +76,12 @@ namespace Xeno.Engine
 				GL.GenTextures(1, out this.Texture);
 				GL.BindTexture(TextureTarget.Texture2D, this.Texture);
 				GL.TexEnv(TextureEnvTarget.TextureEnv, TextureEnvParameter.TextureEnvMode, (float)TextureEnvMode.Modulate);
-				// This min filter samples mipmaps, but only level 0 is uploaded here.
+				// This min filter samples mipmaps, so they are made from level 0 after the upload.
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (float)TextureMinFilter.LinearMipmapLinear);
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (float)TextureMagFilter.Linear);
 				GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, b.Width, b.Height, 
 				              0, OpenTK.Graphics.OpenGL.PixelFormat.Rgb, PixelType.UnsignedByte, bitmapData.Scan0);
+				GL.GenerateMipmap(GenerateMipmapTarget.Texture2D);
 				
 				this.Width = b.Width;
 				this.Height = b.Height;

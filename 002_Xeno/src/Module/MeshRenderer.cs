@@ -1,13 +1,14 @@
-using OpenTK.Math;
+using OpenTK;
 using System.Drawing;
 
 using Xeno.Core;
 
 using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 
 namespace Xeno.Module
 {
-	public class MeshRenderer : XenoModule
+	public class XenoMeshRenderer : XenoModule
 	{
 		private float[] Vertices = null;
 		private float[] Normals = null;
@@ -22,7 +23,7 @@ namespace Xeno.Module
 
 		int List = 0;
 
-		public MeshRenderer()
+		public XenoMeshRenderer()
 			: base()
 		{
 			Name = "Mesh Renderer";
