@@ -22,7 +22,7 @@ namespace Xeno.Tests
     {
         public byte[] Frame;
 
-        public void Load()
+        public void Open()
         {
             Visible = true;
             OnLoad(EventArgs.Empty);
@@ -100,7 +100,7 @@ namespace Xeno.Tests
                 StringWriter log = new StringWriter();
                 Console.SetOut(log);
                 Ide = new TestIde();
-                Ide.Load();
+                Ide.Open();
                 Ide.Pump();
                 Ide.Update();
                 Ide.Render();
