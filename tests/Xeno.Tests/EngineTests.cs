@@ -73,12 +73,7 @@ namespace Xeno.Tests
 
         static Color Texel(XenoTexture2D texture, int x, int y)
         {
-            return Texels(texture)(x, y);
-        }
-
-        static Func<int, int, Color> Texels(XenoTexture2D texture)
-        {
-            return EditorTests.Texels(texture);
+            return EditorTests.Texels(texture)(x, y);
         }
 
         [Fact]
@@ -317,7 +312,7 @@ namespace Xeno.Tests
 
                     // Across the near quad's right edge nothing changes; across the far one's, much.
                     int row = result.Height / 2;
-                    Func<int, int, Color> sharp = Texels(dof.FrameBuffer), blurred = Texels(result);
+                    Func<int, int, Color> sharp = EditorTests.Texels(dof.FrameBuffer), blurred = EditorTests.Texels(result);
                     Func<int, int, int> change = (from, to) =>
                         Enumerable.Range(from, to - from).Max(x => Math.Abs(sharp(x, row).R - blurred(x, row).R));
                     Assert.InRange(change(200, 259), 0, 6);

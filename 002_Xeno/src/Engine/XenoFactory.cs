@@ -144,10 +144,11 @@ namespace Xeno.Core
             {
                 XenoMesh mesh = node.Mesh;
                 XenoDebug.AssertNull(mesh, "XenoFactory.Physics.Mesh");
+                Matrix4 world = node.WorldMatrix;
                 float[] verts = new float[mesh.Vertices.Count * 3];
                 for (int i = 0; i < mesh.Vertices.Count; i++)
                 {
-                    Vector3 p = Vector3.TransformPosition(mesh.Vertices[i].Position, node.WorldMatrix);
+                    Vector3 p = Vector3.TransformPosition(mesh.Vertices[i].Position, world);
                     verts[i * 3 + 0] = p.X;
                     verts[i * 3 + 1] = p.Y;
                     verts[i * 3 + 2] = p.Z;
