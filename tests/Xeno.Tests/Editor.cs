@@ -146,7 +146,8 @@ namespace Xeno.Tests
         [DllImport("libXtst.so.6")] static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, UIntPtr delay);
         [DllImport("libXtst.so.6")] static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, UIntPtr delay);
 
-        public const int KeyW = 0x77, KeyS = 0x73, KeyA = 0x61, KeyBackSpace = 0xff08, KeyEscape = 0xff1b;
+        public const int KeyW = 0x77, KeyS = 0x73, KeyA = 0x61, KeyBackSpace = 0xff08, KeyEscape = 0xff1b,
+            KeySpace = 0x20, Key1 = 0x31, KeyShift = 0xffe1;
         readonly IntPtr display;
 
         public XInput(string name)

@@ -83,17 +83,28 @@ namespace Xeno.Tests
             File.WriteAllLines(path, new[] {
                 "mtllib none.mtl", "v 1 2 3", "v 4 5 6", "v 7 8 9", "v 1 1 1",
                 "vt 0.5 0.25", "vt 1 0", "vn 0 1 0",
-                "f 1/1/1 2/2/1 3/1/1", "f 3/1/1 4/2/1 1/1/1", "f 1/1/1 2/1/1 3/1/1 4/1/1" });
+                "f 1/1/1 2/2/1 3/1/1", "f 3/1/1 4/2/1 1/1/1 ", "f 1/1/1 2/1/1 3/1/1 4/1/1", "f 1 2 3", "f 2//1 3//1 4//1" });
             fx.Run(() =>
             {
-                XenoNode node = XenoImport.ImportObj(path, "Imported", null, new Vector3(2, 2, 2));
+                // Numbers read the same where the culture's decimal point is a comma.
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                XenoNode node;
+                try { node = XenoImport.ImportObj(path, "Imported", null, new Vector3(2, 2, 2)); }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
                 Assert.Equal("Imported_Root", node.Name);
-                Assert.Equal(6, node.Mesh.Vertices.Count);
-                Assert.Equal(2, node.Mesh.Triangles.Count);
+                Assert.Equal(12, node.Mesh.Vertices.Count);
+                Assert.Equal(4, node.Mesh.Triangles.Count);
                 Assert.Equal(new Vector3(2, 4, 6), node.Mesh.Vertices[0].Position);
                 Assert.Equal(new Vector3(0, 1, 0), node.Mesh.Vertices[0].Normal);
                 Assert.Equal(new Vector3(0.5f, 0.25f, 0), node.Mesh.Vertices[0].Tex0);
                 Assert.Equal(new[] { 3, 4, 5 }, new[] { node.Mesh.Triangles[1].V1, node.Mesh.Triangles[1].V2, node.Mesh.Triangles[1].V3 });
+                // A corner without uv or normal takes zero for it.
+                Assert.Equal(new Vector3(2, 4, 6), node.Mesh.Vertices[6].Position);
+                Assert.Equal(Vector3.Zero, node.Mesh.Vertices[6].Normal);
+                Assert.Equal(new Vector3(8, 10, 12), node.Mesh.Vertices[9].Position);
+                Assert.Equal(new Vector3(0, 1, 0), node.Mesh.Vertices[9].Normal);
+                Assert.Equal(Vector3.Zero, node.Mesh.Vertices[9].Tex0);
             });
         }
 
@@ -113,6 +124,14 @@ namespace Xeno.Tests
                 node.Mesh.FlipNormals = true;
                 Assert.Equal(-Vector3.UnitY, node.Mesh.Vertices[5].Normal);
                 Assert.Throws<Exception>(() => XenoFactory.Mesh.Pyramid(XenoFactory.Node.PrepNode("NoMesh", null), 1));
+
+                // A turned node stays where it is put, and faces the way it is given.
+                node.LocalPosition = new Vector3(5, 0, 0);
+                node.Rotate(0, 90, 0);
+                Assert.True((Vector3.TransformPosition(Vector3.Zero, node.WorldMatrix) - node.LocalPosition).Length < 1e-4f);
+                Vector3 facing = Vector3.Normalize(new Vector3(1, -1, 2));
+                node.Direction = facing;
+                Assert.True((node.Direction - facing).Length < 1e-4f, node.Direction.ToString());
             });
         }
 
@@ -146,6 +165,27 @@ namespace Xeno.Tests
                 green.Light.DiffuseColor = Color.Lime;
                 lit = draw(200, 200);
                 Assert.True(lit.R > 200 && lit.G > 200 && lit.B < 40, lit.ToString());
+
+                // Textures keep their colours, from a bitmap and from a file.
+                Bitmap red = new Bitmap(2, 2);
+                Graphics.FromImage(red).Clear(Color.Red);
+                Assert.Equal(Color.Red.ToArgb(), Texel(new XenoTexture2D(red), 0, 0).ToArgb());
+                string file = Path.Combine(Path.GetTempPath(), "xeno_red.png");
+                red.Save(file);
+                Assert.Equal(Color.Red.ToArgb(), Texel(new XenoTexture2D(file), 0, 0).ToArgb());
+
+                // An effect's vec2 array takes its vectors.
+                string shader = Path.Combine(Path.GetTempPath(), "xeno_vec2s.fragment");
+                File.WriteAllText(shader, "#version 120\nuniform vec2 Offsets[2];\nvoid main() { gl_FragColor = vec4(Offsets[0], Offsets[1]); }\n");
+                XenoEffect effect = new XenoEffect("", shader);
+                effect.Use();
+                effect.SetVec2s("Offsets", new[] { new Vector2(1, 2), new Vector2(3, 4) });
+                int program;
+                GL.GetInteger(GetPName.CurrentProgram, out program);
+                float[] second = new float[2];
+                GL.GetUniform(program, GL.GetUniformLocation(program, "Offsets[1]"), second);
+                effect.Fin();
+                Assert.Equal(new[] { 3f, 4f }, second);
             });
         }
 
@@ -162,21 +202,24 @@ namespace Xeno.Tests
 
                 GL.PushAttrib(AttribMask.ColorBufferBit);
                 GL.ClearColor(Color.Black);
-                GL.Clear(ClearBufferMask.ColorBufferBit);
+                GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
                 GL.PopAttrib();
                 XenoText.DrawText(cache, 10, 10, Color.Red);
                 XenoText.DrawText(empty, 10, 10, Color.Red);
                 Ide.Capture();
-                int red = 0, black = 0;
+                int red = 0, black = 0, edge = 0;
                 for (int x = 10; x < 10 + cache.Width; x++)
                     for (int y = 10; y < 10 + cache.Height; y++)
                     {
                         Color c = Ide.Pixel(x, y);
                         if (c.R > 100 && c.G < 40) red++;
                         if (c.R == 0 && c.G == 0 && c.B == 0) black++;
+                        // The glyphs' smoothed edges blend by their alpha.
+                        if (c.R > 20 && c.R < 200) edge++;
                     }
                 Assert.True(red > 15, "red pixels: " + red);
                 Assert.True(black > red, "black pixels: " + black);
+                Assert.True(edge > 10, "edge pixels: " + edge);
                 Assert.Equal(Color.Black.ToArgb(), Ide.Pixel(12 + cache.Width, 15).ToArgb());
             });
         }
@@ -227,11 +270,24 @@ namespace Xeno.Tests
                 Ide.Pump();
                 Assert.Same(field, XuiTextField.Active);
 
-                input.Key(XInput.KeyA, true);
-                node.PerformUpdate();
-                input.Key(XInput.KeyA, false);
-                node.PerformUpdate();
-                Assert.Equal("A", field.Text);
+                // A field beside it, not clicked, takes none of the keys.
+                XenoNode otherNode = XenoFactory.Node.PrepNode("OtherField", null);
+                XuiTextField other = new XuiTextField(new Vector2(120, 20), "other");
+                otherNode.AddModule = other;
+                Action<int> type = key =>
+                {
+                    input.Key(key, true);
+                    node.PerformUpdate();
+                    otherNode.PerformUpdate();
+                    input.Key(key, false);
+                    node.PerformUpdate();
+                    otherNode.PerformUpdate();
+                };
+                // Keys give their characters; shift alone gives none.
+                foreach (int key in new[] { XInput.KeyA, XInput.KeyShift, XInput.KeySpace, XInput.Key1 })
+                    type(key);
+                Assert.Equal("A 1", field.Text);
+                Assert.Equal("", other.Text);
 
                 // The cursor stands after the text, shown and hidden in turn every TickRate ms.
                 Func<bool> cursor = () =>
@@ -239,7 +295,7 @@ namespace Xeno.Tests
                     GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
                     node.PerformRender();
                     Ide.Capture();
-                    int x = 300 + field.Cache.Width;
+                    int x = 310 + field.Cache.Width;
                     // Below the glyphs, which are drawn over it.
                     return Enumerable.Range(x - 1, 3).Any(c => Ide.Pixel(c, 417).R < 60);
                 };
@@ -248,11 +304,8 @@ namespace Xeno.Tests
                 node.PerformUpdate();
                 Assert.NotEqual(first, cursor());
 
-                input.Key(XInput.KeyBackSpace, true);
-                node.PerformUpdate();
-                input.Key(XInput.KeyBackSpace, false);
-                node.PerformUpdate();
-                Assert.Equal("", field.Text);
+                type(XInput.KeyBackSpace);
+                Assert.Equal("A ", field.Text);
             });
         }
 

@@ -144,7 +144,7 @@ namespace Xeno.Core
         }
         /// <summary>
         /// Flattens the vectors into X,Y pairs, so two vectors become four floats, e.g. (1,2),(3,4)
-        /// becomes 1,2,3,4, and they are uploaded as a float array.
+        /// becomes 1,2,3,4, and they are uploaded as a vec2 array.
         /// </summary>
         public void SetVec2s(string name, Vector2[] vals) { 
             float[] vecs = new float[vals.Length * 2];
@@ -155,7 +155,7 @@ namespace Xeno.Core
                 i += 2;
 
             }
-           GL.Uniform1(GL.GetUniformLocation(_Program, name), vecs.Length, vecs);
+           GL.Uniform2(GL.GetUniformLocation(_Program, name), vals.Length, vecs);
             vecs = null; 
         }
 

@@ -6,7 +6,7 @@ using OpenTK.Graphics.OpenGL;
 namespace Xeno.Core
 {
 	/// <summary>
-	/// Rgb is the only value the 2D texture constructors set.
+	/// A file gives a 2D texture Rgb; a bitmap or an empty texture gives it Rgba.
 	/// </summary>
 	public enum TextureFormat{
 		Alpha = 0,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using OpenTK;
 using Xeno.Module;
 
@@ -32,8 +33,9 @@ namespace Xeno.Core
             {
                 string sLine = myReader.ReadLine();
 
-                // split line with first delimiter(seperator)
-                string[] toks = sLine.Split(deli1, StringSplitOptions.None);
+                // split line with first delimiter(seperator); runs of spaces and trailing spaces
+                // give no empty tokens
+                string[] toks = sLine.Split(deli1, StringSplitOptions.RemoveEmptyEntries);
                 for (int ii = 0; ii < (int)toks.Length; ++ii)
                 {
                     string deco = toks[ii];
@@ -62,8 +64,8 @@ namespace Xeno.Core
                             break;
                         case "vt":         // texturecoord
                             {
-                                float fU = (float)float.Parse(toks[ii + 1]);
-                                float fV = (float)System.Single.Parse(toks[ii + 2]);
+                                float fU = (float)float.Parse(toks[ii + 1], CultureInfo.InvariantCulture);
+                                float fV = (float)System.Single.Parse(toks[ii + 2], CultureInfo.InvariantCulture);
                                 arrTexCoords.Add(new Vector3(fU, fV, 0));
                                 break;
                             }
@@ -90,14 +92,14 @@ namespace Xeno.Core
 
                                     ProcComp(cColDeco, 0, ref iVert, ref iNorm, ref iTex);
                                     // OBJ indices are 1-based. A corner without a normal or uv
-                                    // leaves its index at 0, and index -1 then throws.
-                                    v1 = arrVertices[iVert - 1]; n1 = arrNormals[iNorm - 1]; t1 = arrTexCoords[iTex - 1];
+                                    // leaves its index at 0, and takes a zero vector for it.
+                                    v1 = arrVertices[iVert - 1]; n1 = iNorm > 0 ? arrNormals[iNorm - 1] : Vector3.Zero; t1 = iTex > 0 ? arrTexCoords[iTex - 1] : Vector3.Zero;
 
                                     ProcComp(cColDeco, 1, ref iVert, ref iNorm, ref iTex);
-                                    v2 = arrVertices[iVert - 1]; n2 = arrNormals[iNorm - 1]; t2 = arrTexCoords[iTex - 1];
+                                    v2 = arrVertices[iVert - 1]; n2 = iNorm > 0 ? arrNormals[iNorm - 1] : Vector3.Zero; t2 = iTex > 0 ? arrTexCoords[iTex - 1] : Vector3.Zero;
 
                                     ProcComp(cColDeco, 2, ref iVert, ref iNorm, ref iTex);
-                                    v3 = arrVertices[iVert - 1]; n3 = arrNormals[iNorm - 1]; t3 = arrTexCoords[iTex - 1];
+                                    v3 = arrVertices[iVert - 1]; n3 = iNorm > 0 ? arrNormals[iNorm - 1] : Vector3.Zero; t3 = iTex > 0 ? arrTexCoords[iTex - 1] : Vector3.Zero;
 
                                     int start = newMesh.Vertices.Count;
                                     newMesh.AddVertex = new XenoVertex(v1, n1, t1);
@@ -124,14 +126,14 @@ namespace Xeno.Core
         {
             string s = cCod[index3];
 
-            // Splits on '/'; "1//3" yields three parts with an empty middle, and int.Parse of that
-            // throws.
+            // Splits on '/'; "1//3" yields three parts with an empty middle, which leaves the uv
+            // index as it was.
             string[] toks2 = s.Split("/".ToCharArray()[0]);          // split by '/'
 
             switch ((int)toks2.Length)
 	        {
 		        case 3:       // pos/uv/norm format "469/723/899"
-			        iVert = int.Parse(toks2[0]);	iTex  = int.Parse(toks2[1]);   iNorm = int.Parse(toks2[2]);
+			        iVert = int.Parse(toks2[0]);	iTex  = toks2[1] == "" ? iTex : int.Parse(toks2[1]);   iNorm = int.Parse(toks2[2]);
 			        break; 
 		        case 2:       // pos/uv     format   "469/723"
 			        iVert = int.Parse(toks2[0]);	iTex  = int.Parse(toks2[1]);
@@ -156,14 +158,14 @@ namespace Xeno.Core
         }
 
         /// <summary>
-        /// Reads the three floats after the keyword at position i, using culture-dependent float
-        /// parsing.
+        /// Reads the three floats after the keyword at position i, with '.' as the decimal point
+        /// whatever the culture.
         /// </summary>
         private static Vector3 GetVec3(string[] toks, int i)
         {
-            float x = float.Parse(toks[i + 1]);
-            float y = float.Parse(toks[i + 2]);
-            float z = float.Parse(toks[i + 3]);
+            float x = float.Parse(toks[i + 1], CultureInfo.InvariantCulture);
+            float y = float.Parse(toks[i + 2], CultureInfo.InvariantCulture);
+            float z = float.Parse(toks[i + 3], CultureInfo.InvariantCulture);
             Vector3 vert = new Vector3(x, y, z);
 
             return vert;

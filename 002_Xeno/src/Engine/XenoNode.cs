@@ -34,9 +34,8 @@ namespace Xeno.Core
                 // Transforms local +Z by the world matrix; as a vector, translation is ignored.
                 return Vector3.TransformVector(new Vector3(0.0f, 0.0f, 1.0f), WorldMatrix);
             }
-            // The setter builds a view-style LookAt matrix from the origin, which is not the
-            // inverse of the getter.
-            set { LocalRotation = Matrix4.LookAt(Vector3.Zero, value, Vector3.UnitY); }
+            // The inverse of a view looking down -value turns local +Z to value, as the getter reads.
+            set { LocalRotation = Matrix4.Invert(Matrix4.LookAt(Vector3.Zero, -value, Vector3.UnitY)); }
         }
 
         public Matrix4 WorldMatrix
@@ -52,7 +51,7 @@ namespace Xeno.Core
                     return mat4;
                 }
                     
-                return Matrix4.CreateTranslation(LocalPosition) * LocalRotation;
+                return LocalRotation * Matrix4.CreateTranslation(LocalPosition);
             }
         }
 

@@ -69,6 +69,7 @@ namespace Xeno.Core.XenoText
             TextRenderer.DrawText(g2, text, CurrentFont, new Point(0, 0), Color.White);
 
             XenoTextCache texRet = new XenoTextCache(bitmap, (int)dim.Width, (int)dim.Height);
+            bitmap.Dispose();
 
             g.Dispose();
             g2.Dispose();

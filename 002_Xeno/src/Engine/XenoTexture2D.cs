@@ -14,10 +14,10 @@ namespace Xeno.Core
 		public XenoTexture2D(Bitmap bitmap)
 		{
 			Bitmap b = bitmap;
-			// The bitmap is locked as 24-bit RGB so the pixel data matches the Rgb/UnsignedByte
-			// upload below.
+			// The bitmap is locked as 32-bit ARGB, which System.Drawing keeps in BGRA order, so the
+			// pixel data matches the Bgra/UnsignedByte upload below and keeps its alpha.
 			BitmapData bitmapData =  b.LockBits(new Rectangle(0, 0, b.Width, b.Height),
-			                                    ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			                                    ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			
 			GL.Enable(EnableCap.Texture2D);
 			GL.GenTextures(1, out this.Texture);
@@ -25,14 +25,12 @@ namespace Xeno.Core
 			GL.TexEnv(TextureEnvTarget.TextureEnv, TextureEnvParameter.TextureEnvMode, (float)TextureEnvMode.Replace);
 			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (float)TextureMinFilter.Linear);
 			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (float)TextureMagFilter.Linear);
-			// The data is read as three bytes per pixel but stored as RGBA; System.Drawing keeps
-			// 24bpp pixels in BGR order.
 			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, b.Width, b.Height, 
-			              0, OpenTK.Graphics.OpenGL.PixelFormat.Rgb, PixelType.UnsignedByte, bitmapData.Scan0);
+			              0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, bitmapData.Scan0);
 			
 			this.Width = b.Width;
 			this.Height = b.Height;
-			this.Format = TextureFormat.Rgb;
+			this.Format = TextureFormat.Rgba;
 			
 			// Scan0 is only valid while the lock is held, so unlock comes after TexImage2D.
 			b.UnlockBits(bitmapData);
@@ -79,8 +77,9 @@ namespace Xeno.Core
 				// This min filter samples mipmaps, so they are made from level 0 after the upload.
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (float)TextureMinFilter.LinearMipmapLinear);
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (float)TextureMagFilter.Linear);
+				// System.Drawing keeps 24bpp pixels in BGR order.
 				GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, b.Width, b.Height, 
-				              0, OpenTK.Graphics.OpenGL.PixelFormat.Rgb, PixelType.UnsignedByte, bitmapData.Scan0);
+				              0, OpenTK.Graphics.OpenGL.PixelFormat.Bgr, PixelType.UnsignedByte, bitmapData.Scan0);
 				GL.GenerateMipmap(GenerateMipmapTarget.Texture2D);
 				
 				this.Width = b.Width;
@@ -88,6 +87,7 @@ namespace Xeno.Core
 				this.Format = TextureFormat.Rgb;
 				
 				b.UnlockBits(bitmapData);
+				b.Dispose();
 				
 				GL.BindTexture(TextureTarget.Texture2D, 0);
 				GL.Disable(EnableCap.Texture2D);

@@ -10,7 +10,7 @@ namespace Xeno.GUI
 	public class XuiButton : XuiWidget
 	{
 		string mText;
-		public string Text { get { return mText; } set { mText = value; } }
+		public string Text { get { return mText; } set { mText = value; if (mtc != null) TextCache = Xeno.Core.XenoText.XenoText.CreateText(value); } }
 		XenoTextCache mtc;
 		public XenoTextCache TextCache { 
 			get
@@ -27,7 +27,7 @@ namespace Xeno.GUI
 			: base(size)
 		{
 			Text = text;
-			// The cache is built once here; later changes to Text do not rebuild it.
+			// The cache is first built here; later changes to Text rebuild it.
 			TextCache = Xeno.Core.XenoText.XenoText.CreateText(Text);
 		}
 		public bool Over { get { return mover; } private set { mover = value; } }

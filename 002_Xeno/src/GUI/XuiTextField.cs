@@ -86,18 +86,23 @@ namespace Xeno.GUI
 					}
 					break;
 				default:
-					// An empty box takes the key name as its whole text and resets the cursor
+					// Letters, digits and space give their character; other keys give nothing.
+					string ch = key >= Key.A && key <= Key.Z ? key.ToString()
+						: key >= Key.Number0 && key <= Key.Number9 ? ((int)(key - Key.Number0)).ToString()
+						: key >= Key.Keypad0 && key <= Key.Keypad9 ? ((int)(key - Key.Keypad0)).ToString()
+						: key == Key.Space ? " " : "";
+					if (ch == "")
+						break;
+					// An empty box takes the character as its whole text and resets the cursor
 					// index to one.
 					if (Text.Length == 0)
 					{
-						// The key's enum name is appended, so a key such as Space adds its name
-						// rather than a character.
-						Text = key.ToString();
+						Text = ch;
 						ActiveIndex = 1;
 					}
 					else
 					{
-						Text += key.ToString();
+						Text += ch;
 						ActiveIndex++;
 					}
 					break;
@@ -118,6 +123,9 @@ namespace Xeno.GUI
 					keys[i] = true;
 				}
 				else { keys[i] = false; }
+				// Only the active field takes the keys.
+				if (Active != this)
+					continue;
  
 				// A key down now but not in the last frame is a new stroke; one held across frames
 				// counts as a repeat.
@@ -204,7 +212,8 @@ namespace Xeno.GUI
 				tw = Cache.Width;
 			}
 			else { }
-			float xx = tw;
+			// The text starts 10 pixels in, so the cursor stands at its end.
+			float xx = 10 + tw;
 
 			// Cursor colorfill.
 			GL.Color4(Color.Black);

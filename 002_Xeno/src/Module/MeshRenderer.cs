@@ -121,12 +121,14 @@ namespace Xeno.Module
 			GL.NormalPointer(NormalPointerType.Float, 0, Normals);
 			GL.TexCoordPointer(3, TexCoordPointerType.Float, 0, Coords);
 
-			// Z Pass
+			// Z Pass: depth only, no colour
 
 			bool first = true;
 			GL.DepthMask(true);
 			GL.DepthFunc(DepthFunction.Lequal);
+			GL.ColorMask(false, false, false, false);
 			DrawMesh();
+			GL.ColorMask(true, true, true, true);
 			// Later passes use Equal so each light shades only the fragments that won the depth
 			// pass; drawing the same indices from the same arrays gives the same depths.
 			GL.DepthFunc(DepthFunction.Equal);
