@@ -141,7 +141,7 @@ namespace Xeno.Tests
             Drawing(() =>
             {
                 XenoGraph graph = new XenoGraph("MeshGraph");
-                Quad(graph, "MeshQuad", -1, 1, -1, 1, 5);
+                XenoNode quad = Quad(graph, "MeshQuad", -1, 1, -1, 1, 5);
                 graph.RootNode.Nodes.Last().Light.DiffuseColor = Color.Red;
                 XenoNode view = XenoFactory.Xui.GraphView("MeshView", null, new Vector2(100, 100), new Vector2(200, 200), graph);
 
@@ -173,6 +173,9 @@ namespace Xeno.Tests
                 string file = Path.Combine(Path.GetTempPath(), "xeno_red.png");
                 red.Save(file);
                 Assert.Equal(Color.Red.ToArgb(), Texel(new XenoTexture2D(file), 0, 0).ToArgb());
+                quad.MeshRenderer.Material.DiffuseMap = new XenoTexture2D(file);
+                lit = draw(200, 200);
+                Assert.True(lit.R > 200 && lit.G < 40, lit.ToString());
 
                 // An effect's vec2 array takes its vectors.
                 string shader = Path.Combine(Path.GetTempPath(), "xeno_vec2s.fragment");
