@@ -172,8 +172,9 @@ namespace Xeno.Tests
                 Assert.Equal(Color.Red.ToArgb(), Texel(new XenoTexture2D(red), 0, 0).ToArgb());
                 string file = Path.Combine(Path.GetTempPath(), "xeno_red.png");
                 red.Save(file);
-                Assert.Equal(Color.Red.ToArgb(), Texel(new XenoTexture2D(file), 0, 0).ToArgb());
-                quad.MeshRenderer.Material.DiffuseMap = new XenoTexture2D(file);
+                XenoTexture2D fromFile = new XenoTexture2D(file);
+                Assert.Equal(Color.Red.ToArgb(), Texel(fromFile, 0, 0).ToArgb());
+                quad.MeshRenderer.Material.DiffuseMap = fromFile;
                 lit = draw(200, 200);
                 Assert.True(lit.R > 200 && lit.G < 40, lit.ToString());
 
