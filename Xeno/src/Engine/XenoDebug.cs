@@ -6,9 +6,9 @@ namespace Xeno.Core
     public class XenoDebug
     {
         /// <summary>
-        /// Despite its name, this throws when the value IS null, which makes it a non-null check.
+        /// Throws when the value is null.
         /// </summary>
-        public static void AssertNull(object val, string locale)
+        public static void AssertNotNull(object val, string locale)
         {
             if (val == null)
                 LogError("Non-Null-Assertion Faliure. Aborting Execution.", locale);

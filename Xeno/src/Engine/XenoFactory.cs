@@ -80,12 +80,12 @@ namespace Xeno.Core
         {
             /// <summary>
             /// Requires the node to already hold a mesh, for example one built by Node.Mesh;
-            /// otherwise AssertNull throws.
+            /// otherwise AssertNotNull throws.
             /// </summary>
             public static XenoNode Pyramid(XenoNode node, float size)
             {
                 XenoMesh mesh = node.Mesh;
-                XenoDebug.AssertNull(mesh, "XenoFactory.Mesh.Pyramid");
+                XenoDebug.AssertNotNull(mesh, "XenoFactory.Mesh.Pyramid");
                 XenoVertex[] someVerts = new XenoVertex[5];
                 // The second vector is passed as a texture coordinate; the apex gets (0,0) and the
                 // base corners get u and v of 0 or 1.
@@ -143,7 +143,7 @@ namespace Xeno.Core
             public static XenoNode Mesh(XenoNode node)
             {
                 XenoMesh mesh = node.Mesh;
-                XenoDebug.AssertNull(mesh, "XenoFactory.Physics.Mesh");
+                XenoDebug.AssertNotNull(mesh, "XenoFactory.Physics.Mesh");
                 Matrix4 world = node.WorldMatrix;
                 float[] verts = new float[mesh.Vertices.Count * 3];
                 for (int i = 0; i < mesh.Vertices.Count; i++)

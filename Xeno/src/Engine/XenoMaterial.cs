@@ -73,7 +73,7 @@ namespace Xeno.Core
             if (DiffuseMap != null)
                 DiffuseMap.Bind(0);
 
-            XenoDebug.AssertNull(Effect, "XenoMaterial.Bind");
+            XenoDebug.AssertNotNull(Effect, "XenoMaterial.Bind");
             Effect.Use();
 
             if(AutoEffectParameters)
@@ -102,7 +102,7 @@ namespace Xeno.Core
         /// </summary>
         public void Unbind()
         {
-            XenoDebug.AssertNull(Effect, "XenoMaterial.Unbind");
+            XenoDebug.AssertNotNull(Effect, "XenoMaterial.Unbind");
             Effect.Fin();
 
             if (DiffuseMap != null)

@@ -59,7 +59,7 @@ namespace Xeno.Module
 			GL.PushAttrib(AttribMask.AllAttribBits);
 
 			XenoMesh mesh = Attached.Mesh;
-			XenoDebug.AssertNull(mesh, "XenoMod_MeshRenderer.DoRender");
+			XenoDebug.AssertNotNull(mesh, "XenoMod_MeshRenderer.DoRender");
 
 			GL.Enable(EnableCap.Blend);
 			GL.Disable(EnableCap.AlphaTest);
