@@ -214,13 +214,13 @@ namespace Xeno.Core
             }
             GL.CompileShader(target);
 
-            int IsCompiled_VS;
+            int compileStatus;
             
-            GL.GetShader(target, ShaderParameter.CompileStatus, out IsCompiled_VS);
+            GL.GetShader(target, ShaderParameter.CompileStatus, out compileStatus);
 
             // A status of zero means compilation failed; the info log holds the driver's error
             // text.
-            if(IsCompiled_VS == 0)
+            if(compileStatus == 0)
             {
                    string logtext = String.Empty;
                    GL.GetShaderInfoLog(target, out logtext);

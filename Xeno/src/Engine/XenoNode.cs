@@ -20,9 +20,9 @@ namespace Xeno.Core
         {
             get
             {
-                Vector3 mat4_t = Vector3.Zero;
-                if(Parent != null){ mat4_t = Parent.WorldPosition; }
-                return mat4_t + LocalPosition;
+                Vector3 parentPosition = Vector3.Zero;
+                if(Parent != null){ parentPosition = Parent.WorldPosition; }
+                return parentPosition + LocalPosition;
             }  
         }
 
@@ -91,11 +91,11 @@ namespace Xeno.Core
 
         public void Rotate(float pitch, float yaw, float roll)
         {
-            Matrix4 mat4_a = Matrix4.CreateRotationY(XenoMath.Deg2Rad(yaw));
-            Matrix4 mat4_b = Matrix4.CreateRotationX(XenoMath.Deg2Rad(pitch));
+            Matrix4 yawRotation = Matrix4.CreateRotationY(XenoMath.Deg2Rad(yaw));
+            Matrix4 pitchRotation = Matrix4.CreateRotationX(XenoMath.Deg2Rad(pitch));
             // Rotation order is X, then Y, then Z in OpenTK's row-vector convention; angles are in
             // degrees.
-            this.LocalRotation = mat4_b * mat4_a * Matrix4.CreateRotationZ(XenoMath.Deg2Rad(roll));
+            this.LocalRotation = pitchRotation * yawRotation * Matrix4.CreateRotationZ(XenoMath.Deg2Rad(roll));
         }
 
         /// <summary>

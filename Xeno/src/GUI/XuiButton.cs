@@ -10,19 +10,19 @@ namespace Xeno.GUI
 	public class XuiButton : XuiWidget
 	{
 		string mText;
-		public string Text { get { return mText; } set { mText = value; if (mtc != null) TextCache = Xeno.Core.XenoText.XenoText.CreateText(value); } }
-		XenoTextCache mtc;
+		public string Text { get { return mText; } set { mText = value; if (mTextCache != null) TextCache = Xeno.Core.XenoText.XenoText.CreateText(value); } }
+		XenoTextCache mTextCache;
 		public XenoTextCache TextCache { 
 			get
 			{
-				return mtc;
+				return mTextCache;
 			}
 			private set
 			{
-				mtc = value;
+				mTextCache = value;
 			}
 		}
-		bool mover, mpush;
+		bool mOver, mPushed;
 		public XuiButton(Vector2 size, string text)
 			: base(size)
 		{
@@ -30,8 +30,8 @@ namespace Xeno.GUI
 			// The cache is first built here; later changes to Text rebuild it.
 			TextCache = Xeno.Core.XenoText.XenoText.CreateText(Text);
 		}
-		public bool Over { get { return mover; } private set { mover = value; } }
-		public bool Pushed { get { return mpush; } private set { mpush = value; } }
+		public bool Over { get { return mOver; } private set { mOver = value; } }
+		public bool Pushed { get { return mPushed; } private set { mPushed = value; } }
 		public override void DoUpdate()
 		{
 			float mousex, mousey;
