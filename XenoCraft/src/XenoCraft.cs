@@ -146,7 +146,7 @@ namespace XenoCraft
             {
                 Node.MeshRenderer.Material = Mat; 
             }
-            CastHit CH = XenoPhysicsManager.Instance.Raycast(new Vector3(20, 10, 0), new Vector3(0, -1, 0), 20f);
+            XenoPhysicsManager.Instance.Raycast(new Vector3(20, 10, 0), new Vector3(0, -1, 0), 20f);
 
             XenoFactory.Physics.Cube(TestModel, 0.1f);
 

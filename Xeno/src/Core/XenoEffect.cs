@@ -194,8 +194,7 @@ namespace Xeno.Core
 
         public static int CreateProgram()
         {
-            int target = GL.CreateProgram(); 
-            return target; 
+            return GL.CreateProgram(); 
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace Xeno.Core
             GL.Viewport(ClientRectangle);
             // 45-degree field of view with near plane 1 and far plane 64; objects past 64 units
             // are clipped.
-            Matrix4 mat = Matrix4.CreatePerspectiveFieldOfView((float)Math.PI / 4, (float)Width / (float)Height, 1, 64);
+            Matrix4 mat = Matrix4.CreatePerspectiveFieldOfView((float)Math.PI / 4, (float)Width / Height, 1, 64);
             GL.MatrixMode(MatrixMode.Projection);
             GL.LoadMatrix(ref mat);
         }

@@ -126,9 +126,7 @@ namespace Xeno.Engine
 		#region Static Methods
 		public static int CreateProgram()
 		{
-			var prog = GL.CreateProgram ();
-			
-			return prog;
+			return GL.CreateProgram ();
 		}
 		
 		public static int CreateShader(string path, ShaderType type)

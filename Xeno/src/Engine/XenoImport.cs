@@ -36,7 +36,7 @@ namespace Xeno.Core
                 // split line with first delimiter(seperator); runs of spaces and trailing spaces
                 // give no empty tokens
                 string[] toks = sLine.Split(deli1, StringSplitOptions.RemoveEmptyEntries);
-                for (int ii = 0; ii < (int)toks.Length; ++ii)
+                for (int ii = 0; ii < toks.Length; ++ii)
                 {
                     string deco = toks[ii];
                     bool bStop = false;
@@ -64,8 +64,8 @@ namespace Xeno.Core
                             break;
                         case "vt":         // texturecoord
                             {
-                                float fU = (float)float.Parse(toks[ii + 1], CultureInfo.InvariantCulture);
-                                float fV = (float)System.Single.Parse(toks[ii + 2], CultureInfo.InvariantCulture);
+                                float fU = float.Parse(toks[ii + 1], CultureInfo.InvariantCulture);
+                                float fV = float.Parse(toks[ii + 2], CultureInfo.InvariantCulture);
                                 arrTexCoords.Add(new Vector3(fU, fV, 0));
                                 break;
                             }
@@ -76,10 +76,9 @@ namespace Xeno.Core
                             {
                                 int iTok=0;   string[] cColDeco = new string[255];
                                 // A fixed 255-slot buffer; a face with more corners throws here.
-                                for(int ij = (ii+1); ij < (int)toks.Length; ++ij )
+                                for(int ij = (ii+1); ij < toks.Length; ++ij )
                                 {
-                                    string s = toks[ij];
-                                    cColDeco[iTok] = s;
+                                    cColDeco[iTok] = toks[ij];
                                     ++iTok;
                                 }
 
@@ -87,7 +86,7 @@ namespace Xeno.Core
                                 {
                                     // The indices persist across corners, so a corner without uv
                                     // or normal reuses the previous corner's value.
-                                    int iVert = (int)0, iNorm = (int)0, iTex = (int)0;
+                                    int iVert = 0, iNorm = 0, iTex = 0;
                                     Vector3 v1, v2, v3, t1, t2, t3, n1, n2, n3;
 
                                     ProcComp(cColDeco, 0, ref iVert, ref iNorm, ref iTex);
@@ -128,9 +127,9 @@ namespace Xeno.Core
 
             // Splits on '/'; "1//3" yields three parts with an empty middle, which leaves the uv
             // index as it was.
-            string[] toks2 = s.Split("/".ToCharArray()[0]);          // split by '/'
+            string[] toks2 = s.Split('/');          // split by '/'
 
-            switch ((int)toks2.Length)
+            switch (toks2.Length)
 	        {
 		        case 3:       // pos/uv/norm format "469/723/899"
 			        iVert = int.Parse(toks2[0]);	iTex  = toks2[1] == "" ? iTex : int.Parse(toks2[1]);   iNorm = int.Parse(toks2[2]);
@@ -166,9 +165,7 @@ namespace Xeno.Core
             float x = float.Parse(toks[i + 1], CultureInfo.InvariantCulture);
             float y = float.Parse(toks[i + 2], CultureInfo.InvariantCulture);
             float z = float.Parse(toks[i + 3], CultureInfo.InvariantCulture);
-            Vector3 vert = new Vector3(x, y, z);
-
-            return vert;
+            return new Vector3(x, y, z);
         }
     }
 }

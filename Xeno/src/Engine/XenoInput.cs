@@ -59,12 +59,12 @@ namespace Xeno.Core
 
         public static float MouseX()
         {
-            return (float)Mouse.X;
+            return Mouse.X;
         }
 
         public static float MouseY()
         {
-            return (float)Mouse.Y;
+            return Mouse.Y;
         }
 
         /// <summary>
@@ -72,12 +72,12 @@ namespace Xeno.Core
         /// </summary>
         public static float MouseXI()
         {
-            return (float)Mouse.XDelta;
+            return Mouse.XDelta;
         }
 
         public static float MouseYI()
         {
-            return (float)Mouse.YDelta;
+            return Mouse.YDelta;
         }
     }
 }

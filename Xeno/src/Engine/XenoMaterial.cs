@@ -47,11 +47,9 @@ namespace Xeno.Core
 
         public void ResetMaterial()
         {
-            XenoTexture nullTexture = null;
-
-            NormalMap = nullTexture;
+            NormalMap = null;
             GlowMap = null;
-            DiffuseMap = HeightMap = nullTexture;
+            DiffuseMap = HeightMap = null;
 
             // Every reset builds a new effect, so each material owns its own shader object.
             Effect = new XenoEffect("Content/Shader/XenoMaterial_DirLight.vertex",

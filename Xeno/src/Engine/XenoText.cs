@@ -100,7 +100,7 @@ namespace Xeno.Core.XenoText
             TextMat.DiffuseMap = cache.Visual;
             // Converts byte channels to 0..1; for example, R = 255 becomes 1.0 and 128 becomes
             // about 0.502.
-            TextMat.DiffuseColor = new Vector4((float)color.R / 255.0f, (float)color.G / 255.0f, (float)color.B / 255.0f, (float)color.A / 255.0f);
+            TextMat.DiffuseColor = new Vector4(color.R / 255.0f, color.G / 255.0f, color.B / 255.0f, color.A / 255.0f);
             TextMat.Bind();
 
             GL.Begin(BeginMode.Quads);

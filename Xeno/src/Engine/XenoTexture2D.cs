@@ -13,10 +13,9 @@ namespace Xeno.Core
 	{
 		public XenoTexture2D(Bitmap bitmap)
 		{
-			Bitmap b = bitmap;
 			// The bitmap is locked as 32-bit ARGB, which System.Drawing keeps in BGRA order, so the
 			// pixel data matches the Bgra/UnsignedByte upload below and keeps its alpha.
-			BitmapData bitmapData =  b.LockBits(new Rectangle(0, 0, b.Width, b.Height),
+			BitmapData bitmapData =  bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height),
 			                                    ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			
 			GL.Enable(EnableCap.Texture2D);
@@ -25,15 +24,15 @@ namespace Xeno.Core
 			GL.TexEnv(TextureEnvTarget.TextureEnv, TextureEnvParameter.TextureEnvMode, (float)TextureEnvMode.Replace);
 			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (float)TextureMinFilter.Linear);
 			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (float)TextureMagFilter.Linear);
-			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, b.Width, b.Height, 
+			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, bitmap.Width, bitmap.Height, 
 			              0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, bitmapData.Scan0);
 			
-			this.Width = b.Width;
-			this.Height = b.Height;
+			this.Width = bitmap.Width;
+			this.Height = bitmap.Height;
 			this.Format = TextureFormat.Rgba;
 			
 			// Scan0 is only valid while the lock is held, so unlock comes after TexImage2D.
-			b.UnlockBits(bitmapData);
+			bitmap.UnlockBits(bitmapData);
 			
 			// Leaves no texture bound and texturing disabled, so creating a texture does not
 			// change the draw state.
